@@ -1,0 +1,9 @@
+using UnityEngine;
+using System;
+using Global;
+
+
+public class CoinCollectedEventArgs : EventArgs {
+
+    public CoinType coinType { get; set; }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Game.States
+{
+	public class StateEventArgs : EventArgs
+	{
+		public int PreviousState;
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace AssemblyCSharp
+{
+	public class EnvironmentSegment : MonoBehaviour {
+		public float TopEdge;
+		public float BottomEdge;
+	}
+}
