@@ -1,6 +1,5 @@
 using UnityEngine;
 using Metagame;
-using Data;
 using Holoville.HOTween;
 using DarkTonic.MasterAudio;
 
@@ -38,7 +37,7 @@ namespace Shell
             {
                 string spriteName = _index < 10 ? "0" : string.Empty;
                 spriteName += _index + "_";
-                spriteName += _data.gearType == GearType.Skateboard ? "boardSwatch_" : "helmetSwatch_";
+                spriteName += _data.gearType == GearData.GearType.Skateboard ? "boardSwatch_" : "helmetSwatch_";
                 spriteName += selected ? "Selected_" : "Unselected_";
                 spriteName += "Unlocked";
                 return spriteName;

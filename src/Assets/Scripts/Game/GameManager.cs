@@ -172,7 +172,7 @@ namespace Game
             this.stateMachine.OnGameStateResumed += new StateMachine.ChangedEventHandler(this.HandleGameStateSuspended);
             this.stateMachine.OnGameStateSuspended += new StateMachine.ChangedEventHandler(this.HandleGameStateResumed);
 
-            this.ChangeGameState(GameState.Intro);
+            this.ChangeGameState(GameState.Loading);
         }
         
         public void HandleGameStateEntered(object sender, EventArgs eventArgs)

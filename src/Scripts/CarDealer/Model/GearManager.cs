@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Metagame;
-using MyDealershipConstants;
 using Global;
 
 public class GearManager : IGearManager

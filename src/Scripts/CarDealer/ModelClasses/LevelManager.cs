@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Metagame;
-using MyDealershipConstants;
 
 public class LevelManager : ILevelManager
 {

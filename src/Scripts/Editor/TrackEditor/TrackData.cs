@@ -12,7 +12,7 @@ public class TrackData {
 	[XmlArray("Environment")] public List<ObjectData> Environment;
 	[XmlAttribute]public float BottomEdge;
 	[XmlAttribute]public float TopEdge;
-	[XmlEnum] public TrackSegmentTags.TrackTags EnvironmentUsed;
+	[XmlElement] public TrackSegmentTags.TrackTags EnvironmentUsed;
 	
 	public TrackData(){
 		Obstacles = new List<ObjectData>();

@@ -136,7 +136,7 @@ namespace Shell
             Metagame.GameEventArgs gameEventArgs = eventArgs as Metagame.GameEventArgs;
             switch (gameEventArgs.State)
             {
-                case Global.GameState.GameLost:
+                case (int)Global.GameState.GameLost:
                     NGUITools.Destroy(gameObject);
                     break;
             }

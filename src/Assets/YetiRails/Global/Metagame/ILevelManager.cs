@@ -1,0 +1,9 @@
+using System;
+
+namespace Metagame
+{
+	public interface ILevelManager
+	{
+		event EventHandler OnLevelChanged;
+	}
+}

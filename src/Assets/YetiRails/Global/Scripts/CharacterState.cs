@@ -1,0 +1,8 @@
+namespace Global
+{
+	public enum CharacterState
+	{
+		Standing,
+		Skating
+	}
+}

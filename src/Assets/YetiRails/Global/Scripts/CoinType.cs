@@ -1,0 +1,8 @@
+namespace Global
+{
+	public enum CoinType
+	{
+		Goldfish,
+		Pizza
+	}
+}

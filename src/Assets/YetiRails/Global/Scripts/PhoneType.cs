@@ -1,0 +1,8 @@
+namespace Global
+{
+	public enum PhoneType
+	{
+		Android,
+		Apple
+	}
+}
