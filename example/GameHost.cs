@@ -211,6 +211,7 @@ namespace SkateUniverse.Host
 
         public void Dispose()
         {
+            PlayerPrefs.Save();
             Email.Dispose();
         }
     }

@@ -16,12 +16,13 @@ namespace SkateUniverse.Host
         private const string HeadPath = "master/gameAssets_GRP/bindRoot_JNT/bindSpine_1_JNT/bindSpine_2_JNT/bindSpine_3_JNT/bindNeck_JNT/bindHead_JNT/";
         private const string BoardPath = "master1/MSR1_CON/edgePivot01_CON/edgePivot02_CON/MoveScaleRotate_CON/centerPivot_CON/";
 
-        // name, layer, collider size, collider centre y (track pieces of ObjectFactory's list)
+        // name, layer, collider size, collider centre y (track pieces of ObjectFactory's list): ground on 18, ramps on 17,
+        // pickups on 15, the layer Locomotion's ground and side casts leave out
         private static readonly (string name, int layer, Vector3 size, float centerY)[] TrackPieces =
         {
             ("TrackGround", 18, new Vector3(1f, 1f, 1f), -0.5f),
-            ("Pizza", 0, new Vector3(0.8f, 0.8f, 0.8f), 1f),
-            ("WinterGoldfish", 0, new Vector3(0.8f, 0.8f, 0.8f), 1f),
+            ("Pizza", 15, new Vector3(0.8f, 0.8f, 0.8f), 1f),
+            ("WinterGoldfish", 15, new Vector3(0.8f, 0.8f, 0.8f), 1f),
             ("LongBlock1x", 0, new Vector3(2f, 2.5f, 2f), 1.25f),
             ("WinterBlock1x", 0, new Vector3(2f, 2.5f, 2f), 1.25f),
             ("DuckObstacleMiddle", 0, new Vector3(2.5f, 2f, 1f), 2.5f),
