@@ -65,7 +65,7 @@ namespace SkateUniverse.Tests
 
         protected T Screen<T>() where T : Component
         {
-            return Game.Screens.Select(s => s.GetComponent<T>()).FirstOrDefault(c => c != null);
+            return Game.Screens.Select(s => s.GetComponentInChildren<T>()).FirstOrDefault(c => c != null);
         }
 
         protected string Label(string name)

@@ -26,7 +26,7 @@ namespace SkateUniverse.Tests
         private void Dialog(string title, string text)
         {
             EtceteraAndroid.Dialog dialog = EtceteraAndroid.OpenDialog;
-            Assert.NotNull(dialog);
+            Assert.True(dialog != null, Output);
             Assert.Equal(title, dialog.Title);
             Assert.Contains(text, dialog.Message);
         }
@@ -80,13 +80,9 @@ namespace SkateUniverse.Tests
             Scene();
             Game.GameManager gm = Game.GameManager;
             TrackManager tracks = gm.trackManager;
-            foreach (var pool in Pools(tracks).Values)
-            {
-                pool.Clear();
-            }
             foreach (Tags tag in Enum.GetValues(typeof(Tags)))
             {
-                Pools(tracks)[tag].Add(Track(tag.ToString(), 0f, 10f));
+                Pools(tracks)[tag] = new List<TrackData> { Track(tag.ToString(), 0f, 10f) };
             }
             tracks.Reset();
             Func<int, string> next = distance =>
@@ -176,12 +172,13 @@ namespace SkateUniverse.Tests
             Dialog("How old are you?", "Please enter your age:");
             Run("answer 12");
             Refused();
-            Run("tap OnGetTickets", "answer 13");
+            Run("tap VerifyUserWouldLikeToRedeemTickets", "tap OnGetTickets", "answer 13");
             Dialog("Are you an adult?", "math problem");
             Run("answer " + (MathAnswer() + 1));
             Refused();
 
-            Run("tap OnGetTickets", "answer 13", "answer " + MathAnswer());
+            Run("tap VerifyUserWouldLikeToRedeemTickets", "tap OnGetTickets", "answer 13");
+            Run("answer " + MathAnswer());
             Dialog("Email Me Tickets", "Enter your email");
             Run("answer kid@example.com");
             Dialog("Confirm Email", "Please confirm");
@@ -221,7 +218,8 @@ namespace SkateUniverse.Tests
 
             foreach (string button in new[] { "Ok", "Cancel" })
             {
-                Run("wait 1", "tap BuyButton", "answer 30", "answer " + MathAnswer());
+                Run("wait 1", "tap BuyButton", "answer 30");
+                Run("answer " + MathAnswer());
                 Dialog("Purchase Pack", "Click Ok to purchase Yeti River Run.");
                 Run("button " + button, "wait 0.5");
                 Assert.Null(EtceteraAndroid.OpenDialog);
