@@ -49,7 +49,7 @@ namespace SkateUniverse.Host
             Renderer(sequence);
             loader.AnimatedSequence = sequence.AddComponent<AnimatedTexture>();
             loader.AnimatedSequence.m_animationSequence = new List<Texture>();
-            for (int i = 1; i <= 3; i++)
+            for (int i = 0; i < 3; i++)
             {
                 loader.AnimatedSequence.m_animationSequence.Add(Texture("LaunchAnimationSequence_0" + i));
             }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using SkateUniverse.Host;
 using DarkTonic.MasterAudio;
 using Game;
 using Game.Player;
@@ -416,6 +417,135 @@ namespace SkateUniverse.Tests
                 Assert.Contains(hit, Analytics.gua.Hits);
             }
             Assert.Contains("screen:GameplayScreen", Analytics.guaSecondary.Hits);
+        }
+
+        [Fact]
+        public void TrackEditor_ExporterWritesTrackDataTheGameReadsAndGridPlacesAnObject()
+        {
+            Engine.Reset();
+            GameObject segment = new GameObject("EditorTrack");
+            TrackSegmentTags tags = segment.AddComponent<TrackSegmentTags>();
+            tags.Tags = new System.Collections.Generic.List<TrackSegmentTags.TrackTags> { TrackSegmentTags.TrackTags.Easy };
+            tags.EnvironmentTag = TrackSegmentTags.TrackTags.CustomEnvironment;
+            GameObject Piece(string container, string name, float z)
+            {
+                Transform parent = segment.transform.Find(container) ?? new GameObject(container).transform;
+                parent.SetParent(segment.transform, false);
+                GameObject piece = new GameObject(name);
+                piece.transform.SetParent(parent, false);
+                piece.transform.localPosition = new Vector3(0f, 0f, z);
+                return piece;
+            }
+            Mesh mesh = new Mesh();
+            mesh.vertices = new[] { new Vector3(0f, -1f, 20f), new Vector3(0f, 1f, -20f) };
+            Piece("Ground", "TrackGround", 20f).AddComponent<MeshFilter>().sharedMesh = mesh;
+            Piece("Obstacles", "LongBlock1x", 30f);
+            Piece("Obstacles", "Pizza", 10f);
+            Piece("Environment", "LeafPlant1x", 5f);
+            TrackExporter exporter = new GameObject("Exporter").AddComponent<TrackExporter>();
+            exporter.TrackSegments = new[] { segment };
+
+            string directory = Directory.CreateTempSubdirectory().FullName;
+            string current = Directory.GetCurrentDirectory();
+            Directory.CreateDirectory(Path.Combine(directory, "Assets", "Resources"));
+            try
+            {
+                Directory.SetCurrentDirectory(directory);
+                exporter.Serialize();
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(current);
+            }
+            var serializer = new System.Xml.Serialization.XmlSerializer(typeof(TrackDataRoot));
+            TrackData track;
+            using (var stream = File.OpenRead(Path.Combine(directory, "Assets", "Resources", "trackData.xml")))
+            {
+                track = ((TrackDataRoot)serializer.Deserialize(stream)).allTracks.Single();
+            }
+            Directory.Delete(directory, true);
+            Assert.Equal("EditorTrack", track.Name);
+            Assert.Equal(new[] { TrackSegmentTags.TrackTags.Easy }, track.TrackTags);
+            Assert.Equal(TrackSegmentTags.TrackTags.CustomEnvironment, track.EnvironmentUsed);
+            Assert.Equal(new[] { "Pizza", "LongBlock1x" }, track.Obstacles.Select(o => o.PrefabName));
+            Assert.Equal(30f, track.Obstacles[1].Position.z);
+            Assert.Equal("TrackGround", track.Ground.Single().PrefabName);
+            Assert.Equal("LeafPlant1x", track.Environment.Single().PrefabName);
+            Assert.Equal(0f, track.BottomEdge);
+            Assert.Equal(40f, track.TopEdge);
+
+            GameObject board = new GameObject("Board");
+            board.AddComponent<MeshFilter>().mesh.vertices = new[] { new Vector3(-3f, 0f, -15f), new Vector3(3f, 0f, 15f) };
+            Game.Track.TrackGrid grid = board.AddComponent<Game.Track.TrackGrid>();
+            grid.m_tilePrefab = new GameObject("Tile");
+            Engine.Step(GameHost.FrameTime);
+            Assert.Equal(new Vector3(0f, 0f, 10f), grid.m_tilePrefab.transform.localPosition);
+            GameObject other = new GameObject("Other");
+            grid.PlaceObjectAtGridPosition(0, 0, other);
+            Assert.Equal(new Vector3(-2f, 0f, 14f), other.transform.localPosition);
+        }
+
+        [Fact]
+        public void SceneBehaviours_FollowMoveLookBatchAnimateAndIntroMovie()
+        {
+            Engine.Reset();
+            GameObject target = new GameObject("Target");
+            GameObject Make<T>(string name, Action<T> setup) where T : MonoBehaviour
+            {
+                GameObject go = new GameObject(name);
+                go.SetActive(false);
+                setup(go.AddComponent<T>());
+                go.SetActive(true);
+                return go;
+            }
+            GameObject clouds = Make<Clouds>("Clouds", c => c.FollowTarget = target);
+            clouds.transform.position = new Vector3(1f, 2f, 5f);
+            GameObject trail = Make<TrailRendererFollow>("Trail", t => t.FollowTarget = target);
+            GameObject flyby = Make<TestCameraFlyby>("Flyby", f => { });
+            GameObject looker = Make<LookAt>("Looker", l => l.Target = target);
+            looker.transform.position = new Vector3(0f, 0f, -5f);
+            ParticleSystem smoke = new GameObject("Smoke").AddComponent<ParticleSystem>();
+            GameObject train = Make<YetiTrainMover>("Train", y => y.SmokeParticles = smoke);
+            GameObject batch = new GameObject("Batch");
+            Make<StaticBatchTesting>("Batcher", b => b.BatchTarget = batch);
+            GameObject sequence = new GameObject("Sequence");
+            MeshRenderer renderer = sequence.AddComponent<MeshRenderer>();
+            renderer.sharedMaterial = new Material();
+            AnimatedTexture animated = null;
+            Make<AnimatedTexture>("Animated", a =>
+            {
+                animated = a;
+                a.m_animationSequence = new System.Collections.Generic.List<Texture>();
+                foreach (string frame in new[] { "02", "00", "01" })
+                {
+                    a.m_animationSequence.Add(new Texture2D(1, 1) { name = "LaunchAnimationSequence_" + frame });
+                }
+            }).AddComponent<MeshRenderer>().sharedMaterial = new Material();
+            Make<IntroScreen>("Intro", i => { });
+
+            Engine.Step(GameHost.FrameTime);
+            target.transform.position = new Vector3(4f, 5f, 20f);
+            target.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+            Input.PressKey(KeyCode.Space);
+            Engine.Step(GameHost.FrameTime);
+            Assert.Equal(25f, clouds.transform.position.z);
+            Assert.Equal(target.transform.position, trail.transform.position);
+            Assert.Equal(target.transform.rotation, trail.transform.rotation);
+            Assert.Equal(2f, flyby.transform.position.z);
+            Assert.Equal(Quaternion.LookRotation(looker.transform.position - target.transform.position), looker.transform.rotation);
+            Assert.True(train.transform.position.x < -0.2f);
+            Assert.False(smoke.gameObject.activeSelf);
+            Assert.Equal(3f, batch.transform.position.x);
+
+            animated.StartAnimation();
+            for (int i = 0; i < 30; i++)
+            {
+                Engine.Step(GameHost.FrameTime);
+            }
+            Assert.True(animated.AnimationComplete);
+            Assert.Equal("LaunchAnimationSequence_02", animated.GetComponent<MeshRenderer>().material.mainTexture.name);
+            Assert.Contains("[movie] LaunchAnimation.mov", Output);
+            Assert.Null(GameObject.FindObjectOfType(typeof(IntroScreen)));
         }
     }
 }
