@@ -257,6 +257,7 @@ namespace SkateUniverse.Tests
             gm.UpdatePizzaCollected(0);
             gm.UpdateDistanceTravelled(501);
             WaitFor(() => Top == "GameOverScreen", 5f);
+            Game.Wait(0.1f);
 
             Assert.Equal(totals.Select(t => before[t] + session[t]), totals.Select(t => PlayerPrefs.GetInt(t.ToString())));
             var unlocked = new[] { Achievement.Crash5, Achievement.Crash50, Achievement.TotalGoldfish10, Achievement.TotalGoldfish25,
