@@ -25,14 +25,7 @@ public static class LocalNotifications
         string saved = PlayerPrefs.GetString(key, string.Empty);
         if (saved != string.Empty)
         {
-            try
-            {
-                date.Deserialize(saved);
-            }
-            catch (Exception)
-            {
-                date = DateFromNow(days);
-            }
+            date.Deserialize(saved);
         }
         date.Title = title;
         date.Description = body;

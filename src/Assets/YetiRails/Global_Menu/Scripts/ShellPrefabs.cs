@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Shell
@@ -226,10 +225,6 @@ namespace Shell
 			toggle.AddComponent<BoxCollider>();
 			screen.audioToggle = toggle.AddComponent<UIToggle>();
 			screen.audioToggle.value = true;
-			if (screen.audioToggle.onChange == null)
-			{
-				screen.audioToggle.onChange = new List<EventDelegate>();
-			}
 			EventDelegate.Add(screen.audioToggle.onChange, screen.ToggleAudio);
 			Button(options, "OnShowTrustELink", screen.OnShowTrustELink);
 			Button(options, "ClearData", screen.ClearData);
@@ -307,10 +302,6 @@ namespace Shell
 			UISprite sprite = Sprite(parent, name);
 			sprite.gameObject.AddComponent<BoxCollider>();
 			UIButton button = sprite.gameObject.AddComponent<UIButton>();
-			if (button.onClick == null)
-			{
-				button.onClick = new List<EventDelegate>();
-			}
 			foreach (EventDelegate.Callback handler in handlers)
 			{
 				EventDelegate.Add(button.onClick, handler);
