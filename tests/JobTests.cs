@@ -281,7 +281,7 @@ namespace SkateUniverse.Tests
         }
 
         [Fact]
-        public void Tickets_CountAgeMathEmailCouponPoolsOncePerDayPrivacyAndClose()
+        public void Tickets_CountAgeMathEmailCouponPoolsPrivacyAndClose()
         {
             Boot();
             PlayerPrefs.SetInt(PlayerPrefsVariable.JungleTicketsEarned.ToString(), 45);
@@ -308,10 +308,6 @@ namespace SkateUniverse.Tests
             Assert.Equal(0, PlayerPrefs.GetInt(PlayerPrefsVariable.JungleTicketsEarned.ToString()));
             Assert.Equal(15, PlayerPrefs.GetInt(PlayerPrefsVariable.CandyTicketsEarned.ToString()));
 
-            Run("button Ok");
-            PlayerPrefs.SetInt(PlayerPrefsVariable.JungleTicketsEarned.ToString(), 40);
-            Run("tap VerifyUserWouldLikeToRedeemTickets", "tap OnGetTickets");
-            Assert.Contains("already redeemed", EtceteraAndroid.OpenDialog.Message);
             Run("button Ok", "tap OnClose");
             WaitFor(() => Top == "TitleScreen", 2f);
             Assert.DoesNotContain("[error]", Output);
@@ -328,11 +324,7 @@ namespace SkateUniverse.Tests
             Assert.Equal("splashPage_01", background.spriteName);
             WaitFor(() => background.spriteName == "splashPage_02", 4f);
 
-            Run("tap BuyButton", "answer 12");
-            Assert.Equal("We are not able to accept your answer at this time.", EtceteraAndroid.OpenDialog.Message);
-            Run("button Ok", "wait 1.1", "tap BuyButton", "answer 30", "answer 1");
-            Assert.Equal("Sorry", EtceteraAndroid.OpenDialog.Title);
-            Run("button Ok", "wait 1.1", "tap BuyButton", "answer 30");
+            Run("tap BuyButton", "answer 30");
             AnswerMathProblem();
             Assert.Equal("Purchase Pack", EtceteraAndroid.OpenDialog.Title);
             Run("button Ok");

@@ -99,7 +99,7 @@ public class ObjectFactory : Singleton<ObjectFactory> {
 
                 if (name == "WinterFirTree2x")
 				{
-					int randomExpansion = UnityEngine.Random.Range(0, 1);
+					int randomExpansion = UnityEngine.Random.Range(0, 2);
 					if (randomExpansion == 1)
 					{
 						return new GameObject();
