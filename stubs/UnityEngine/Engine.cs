@@ -534,12 +534,10 @@ namespace UnityEngine
     public static class Time
     {
         private static double scaledTime;
-        private static double unscaledTotal;
 
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get { return (float)scaledTime; } }
-        public static float unscaledTime { get { return (float)unscaledTotal; } }
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
 
@@ -548,14 +546,12 @@ namespace UnityEngine
             unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
             scaledTime += deltaTime;
-            unscaledTotal += dt;
             frameCount++;
         }
 
         internal static void Reset()
         {
             scaledTime = 0;
-            unscaledTotal = 0;
             deltaTime = 0f;
             unscaledDeltaTime = 0f;
             frameCount = 0;
