@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Shell;
 using SkateUniverse.Host;
 using UnityEngine;
@@ -23,6 +24,9 @@ namespace SkateUniverse.Tests
         protected GameTest()
         {
             Console.SetOut(TextWriter.Synchronized(output));
+            // Every test is a new launch, but all share one process: a redeemed coupon leaves this static set
+            // (EndlessRunner.submitTickets sets it again after sending), which would send another at the next launch.
+            typeof(EndlessRunner).GetField("submittedTicketRequest", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         }
 
         protected string Output

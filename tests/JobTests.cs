@@ -66,8 +66,10 @@ namespace SkateUniverse.Tests
         public void TitleScreen_IntroPlayOptionsTicketsWinterParkAndDebugMenu()
         {
             Boot();
-            Game.Wait(0.3f);
-            Assert.True(Game.Find("gameLogo").GetComponent<UISprite>().enabled);
+            Game.Frame();
+            UISprite logo = Screen<TitleScreen>().gameLogo;
+            Assert.False(logo.enabled);
+            WaitFor(() => logo.enabled, 2f);
             Assert.Contains("Music.TitleAndGear", MasterAudio.PlayedSounds);
 
             foreach (var (button, screen, close) in new[] { ("optionsButton", "OptionsScreen", "OnClose"),
