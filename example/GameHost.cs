@@ -81,10 +81,22 @@ namespace SkateUniverse.Host
             switch (words[0].ToLowerInvariant())
             {
                 case "wait":
-                    Wait(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
+                    float seconds;
+                    if (!float.TryParse(rest, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds))
+                    {
+                        Say("wait takes seconds, e.g. wait 1.5");
+                        break;
+                    }
+                    Wait(seconds);
                     break;
                 case "tap":
-                    Tap(words.Length > 1 ? words[1] : string.Empty, words.Length > 2 ? int.Parse(words[2]) : 1);
+                    int n = 1;
+                    if (words.Length < 2 || (words.Length > 2 && !int.TryParse(words[2], out n)))
+                    {
+                        Say("tap takes a widget name and an optional number, e.g. tap LockSprite 2");
+                        break;
+                    }
+                    Tap(words[1], n);
                     break;
                 case "swipe":
                     Swipe(words.Length > 1 ? words[1] : string.Empty, words.Length > 2 ? words[2] : "top");
