@@ -141,11 +141,15 @@ namespace SkateUniverse.Host
             return true;
         }
 
-        /// <summary>The n-th active, visible object of that name (1-based), or null.</summary>
+        /// <summary>The n-th active, visible object of that name (1-based) under the top open screen, or null: that screen covers the others.</summary>
         public GameObject Find(string name, int n = 1)
         {
-            var found = UnityEngine.Object.FindObjectsOfType(typeof(Transform))
-                .Cast<Transform>()
+            IList<GameObject> screens = Screens;
+            if (screens.Count == 0)
+            {
+                return null;
+            }
+            var found = screens[screens.Count - 1].GetComponentsInChildren<Transform>()
                 .Select(t => t.gameObject)
                 .Where(go => go.name == name && go.activeInHierarchy)
                 .Where(go => go.GetComponent<UIWidget>() == null || go.GetComponent<UIWidget>().enabled)

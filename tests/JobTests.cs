@@ -46,7 +46,8 @@ namespace SkateUniverse.Tests
             Game.Boot();
             Game.Wait(1f);
             Assert.Null(Top);
-            Assert.True(Game.Find("Splash") != null);
+            UISprite splash = ((Loader)UnityEngine.Object.FindObjectOfType(typeof(Loader))).Splash;
+            Assert.True(splash.gameObject.activeInHierarchy);
             WaitFor(() => Top == "TitleScreen", 8f);
             Game.Frame();
             Assert.Contains("[movie] LaunchAnimation.mov", Output);
@@ -59,7 +60,7 @@ namespace SkateUniverse.Tests
             Assert.Equal(6, Leaderboard.GetLeaderboardData().Count);
             Assert.True(PlayerPrefs.HasKey(EndlessRunner.ComeBackNotificationKey));
             Game.Wait(0.5f);
-            Assert.Null(Game.Find("Splash"));
+            Assert.False(splash.gameObject.activeInHierarchy);
         }
 
         [Fact]
@@ -77,7 +78,7 @@ namespace SkateUniverse.Tests
             {
                 Run("tap " + button);
                 Assert.Equal(screen, Top);
-                Assert.False(Game.Find("playButton").GetComponent<BoxCollider>().enabled);
+                Assert.False(Screen<TitleScreen>().playButton.GetComponent<BoxCollider>().enabled);
                 Run("tap " + close);
                 WaitFor(() => Top == "TitleScreen", 2f);
                 Assert.True(Game.Find("playButton").GetComponent<BoxCollider>().enabled);
@@ -184,7 +185,7 @@ namespace SkateUniverse.Tests
             Boot();
             StartRun();
             Assert.Equal(3, Config.TotalLanes);
-            Assert.NotNull(Game.Find("Dynamic#0_Source=JungleStarter"));
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType(typeof(global::Game.Track.TrackSegment)), s => s.name == "Dynamic#0_Source=JungleStarter");
             Run("swipe right");
             WaitFor(() => Stat(PlayerPrefsVariable.TotalRampsJumped) == 1, 1.5f);
             Run("key LeftArrow", "swipe left", "wait 0.5");

@@ -8,28 +8,19 @@ namespace Analytics
 {
     public static class gua
     {
-        public static readonly List<string> Categories = new List<string>();
-        public static readonly List<string> Actions = new List<string>();
         public static readonly List<string> Hits = new List<string>();
 
         static gua()
         {
-            Engine.Resetting += () =>
-            {
-                Categories.Clear();
-                Actions.Clear();
-                Hits.Clear();
-            };
+            Engine.Resetting += () => Hits.Clear();
         }
 
         public static void addEventCategory(string category)
         {
-            Categories.Add(category);
         }
 
         public static void addEventAction(string action)
         {
-            Actions.Add(action);
         }
 
         public static void sendAppScreenHit(string screen)

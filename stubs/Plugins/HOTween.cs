@@ -11,7 +11,6 @@ namespace Holoville.HOTween
         Linear,
         EaseInQuad,
         EaseOutQuad,
-        EaseInOutQuad,
         EaseOutBack,
         EaseInOutElastic,
         EaseOutElastic,
@@ -220,8 +219,6 @@ namespace Holoville.HOTween
                     return t * t;
                 case EaseType.EaseOutQuad:
                     return -t * (t - 2f);
-                case EaseType.EaseInOutQuad:
-                    return t < 0.5f ? 2f * t * t : -2f * t * t + 4f * t - 1f;
                 case EaseType.EaseOutBack:
                     {
                         const float s = 1.70158f;

@@ -6,12 +6,6 @@ namespace DarkTonic.MasterAudio
 {
     public class PlaySoundResult
     {
-        public bool SoundPlayed { get; }
-
-        internal PlaySoundResult(bool soundPlayed)
-        {
-            SoundPlayed = soundPlayed;
-        }
     }
 
     public class MasterAudio
@@ -31,11 +25,6 @@ namespace DarkTonic.MasterAudio
 
         public static bool MixerMuted { get; set; }
 
-        public static IReadOnlyList<string> PlayingSounds
-        {
-            get { return playing; }
-        }
-
         public static IReadOnlyList<string> PlayedSounds
         {
             get { return played; }
@@ -45,14 +34,14 @@ namespace DarkTonic.MasterAudio
         {
             if (MixerMuted || string.IsNullOrEmpty(sType))
             {
-                return new PlaySoundResult(false);
+                return new PlaySoundResult();
             }
             played.Add(sType);
             if (!playing.Contains(sType))
             {
                 playing.Add(sType);
             }
-            return new PlaySoundResult(true);
+            return new PlaySoundResult();
         }
 
         public static void StopAllOfSound(string sType)

@@ -43,16 +43,11 @@ public class UIButtonColor : MonoBehaviour
     public enum State
     {
         Normal,
-        Hover,
-        Pressed,
         Disabled,
     }
 
-    public State state { get; set; }
-
     public void SetState(State state, bool instant)
     {
-        this.state = state;
     }
 }
 
@@ -130,11 +125,7 @@ public abstract class UITweener : MonoBehaviour
     public enum Method
     {
         Linear,
-        EaseIn,
         EaseOut,
-        EaseInOut,
-        BounceIn,
-        BounceOut,
     }
 
     public Method method;
@@ -185,47 +176,8 @@ public abstract class UITweener : MonoBehaviour
 
     private float Shape(float factor)
     {
-        float val = factor;
-        const float pi2 = Mathf.PI * 2f;
-        switch (method)
-        {
-            case Method.EaseIn:
-                val = 1f - Mathf.Sin(0.5f * Mathf.PI * (1f - val));
-                break;
-            case Method.EaseOut:
-                val = Mathf.Sin(0.5f * Mathf.PI * val);
-                break;
-            case Method.EaseInOut:
-                val = val - Mathf.Sin(val * pi2) / pi2;
-                break;
-            case Method.BounceIn:
-                val = 1f - Bounce(1f - val);
-                break;
-            case Method.BounceOut:
-                val = Bounce(val);
-                break;
-        }
+        float val = method == Method.EaseOut ? Mathf.Sin(0.5f * Mathf.PI * factor) : factor;
         return animationCurve != null ? animationCurve.Evaluate(val) : val;
-    }
-
-    private static float Bounce(float val)
-    {
-        if (val < 1f / 2.75f)
-        {
-            return 7.5625f * val * val;
-        }
-        if (val < 2f / 2.75f)
-        {
-            val -= 1.5f / 2.75f;
-            return 7.5625f * val * val + 0.75f;
-        }
-        if (val < 2.5f / 2.75f)
-        {
-            val -= 2.25f / 2.75f;
-            return 7.5625f * val * val + 0.9375f;
-        }
-        val -= 2.625f / 2.75f;
-        return 7.5625f * val * val + 0.984375f;
     }
 
     protected static T Begin<T>(GameObject go, float duration) where T : UITweener

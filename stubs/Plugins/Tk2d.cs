@@ -20,10 +20,7 @@ public class tk2dSpriteAnimator : MonoBehaviour
 {
     public Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip> AnimationCompleted;
 
-    public bool Playing { get; private set; }
-
     public void Play()
     {
-        Playing = true;
     }
 }

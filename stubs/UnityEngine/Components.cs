@@ -179,15 +179,11 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) { bools[name] = value; }
 
-        public bool GetBool(string name) { return bools.TryGetValue(name, out bool value) && value; }
-
         public void SetFloat(string name, float value) { floats[name] = value; }
 
         public float GetFloat(string name) { return floats.TryGetValue(name, out float value) ? value : 0f; }
 
         public void SetInteger(string name, int value) { integers[name] = value; }
-
-        public int GetInteger(string name) { return integers.TryGetValue(name, out int value) ? value : 0; }
 
         internal override void OnCloned()
         {

@@ -24,6 +24,8 @@ namespace UnityEngine
         // Runs one whole frame of the given length.
         public static void Step(float deltaTime)
         {
+            // Destroys asked for between frames (the host's input) end the frame that input belonged to.
+            ProcessDestroys();
             Time.Advance(deltaTime);
             for (int n = MainThreadQueue.Count; n > 0 && MainThreadQueue.TryDequeue(out Action action); n--)
             {
@@ -213,7 +215,7 @@ namespace UnityEngine
             }
         }
 
-        // Destroy takes effect at the end of the frame.
+        // Destroy takes effect at the end of the frame (or, between frames, before the next one).
         internal static void QueueDestroy(Object obj)
         {
             if (obj == null)
@@ -591,12 +593,8 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Return = 13,
-        Escape = 27,
         Space = 32,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        P = 112,
         UpArrow = 273,
         DownArrow = 274,
         RightArrow = 275,

@@ -11,7 +11,7 @@ namespace UnityEngine
         private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         private static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 
-        public static Object Clone(Object original, Vector3? position, Quaternion? rotation)
+        public static Object Clone(Object original)
         {
             if (original == null)
             {
@@ -32,11 +32,6 @@ namespace UnityEngine
             foreach (Component clone in clones)
             {
                 RemapFields(clone, map);
-            }
-            if (position.HasValue)
-            {
-                root.transform.localPosition = position.Value;
-                root.transform.localRotation = rotation.Value;
             }
             if (root.activeInHierarchy)
             {

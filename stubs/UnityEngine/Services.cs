@@ -37,9 +37,6 @@ namespace UnityEngine
                         case "int":
                             values[key] = int.Parse(value, CultureInfo.InvariantCulture);
                             break;
-                        case "float":
-                            values[key] = float.Parse(value, CultureInfo.InvariantCulture);
-                            break;
                         default:
                             values[key] = value;
                             break;
@@ -60,8 +57,8 @@ namespace UnityEngine
                 StringBuilder text = new StringBuilder();
                 foreach (KeyValuePair<string, object> pair in values)
                 {
-                    string type = pair.Value is int ? "int" : (pair.Value is float ? "float" : "string");
-                    string value = pair.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(pair.Value, CultureInfo.InvariantCulture);
+                    string type = pair.Value is int ? "int" : "string";
+                    string value = Convert.ToString(pair.Value, CultureInfo.InvariantCulture);
                     text.Append(Escape(pair.Key)).Append('\t').Append(type).Append('\t').Append(Escape(value)).Append('\n');
                 }
                 string directory = Path.GetDirectoryName(Path.GetFullPath(filePath));
@@ -73,9 +70,6 @@ namespace UnityEngine
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static string GetString(string key) { return GetString(key, string.Empty); }
         public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
         public static void SetString(string key, string value) { Set(key, value ?? string.Empty); }
@@ -147,12 +141,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         private readonly byte[] data;
-
-        public TextAsset(string text)
-        {
-            this.text = text ?? string.Empty;
-            data = Encoding.UTF8.GetBytes(this.text);
-        }
 
         internal TextAsset(byte[] bytes, string text)
         {
@@ -238,7 +226,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine("[log] " + message); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogError(object message) { Console.WriteLine("[error] " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { Console.WriteLine("[error] " + exception); }
@@ -247,8 +234,6 @@ namespace UnityEngine
     public enum RuntimePlatform
     {
         OSXEditor = 0,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
         Android = 11
     }
 
@@ -256,8 +241,6 @@ namespace UnityEngine
     {
         // A player platform, never an editor one.
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-
-        public static bool isPlaying { get { return true; } }
 
         public static int targetFrameRate { get; set; } = -1;
 
@@ -291,18 +274,12 @@ namespace UnityEngine
 
     public enum FullScreenMovieControlMode
     {
-        Full,
-        Minimal,
-        CancelOnInput,
         Hidden
     }
 
     public enum FullScreenMovieScalingMode
     {
-        None,
-        AspectFit,
-        AspectFill,
-        Fill
+        AspectFill
     }
 
     public static class Handheld
@@ -324,7 +301,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
         public bool allowSceneActivation { get; set; } = true;
     }
 }
@@ -333,7 +309,6 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single,
         Additive
     }
 
