@@ -1,4 +1,4 @@
-// Stand-in for the Master Audio plugin: remembers which sounds were played and which are playing; nothing plays while muted.
+// Stand-in for the Master Audio plugin: remembers which sounds were played; nothing plays while muted.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,14 +10,12 @@ namespace DarkTonic.MasterAudio
 
     public class MasterAudio
     {
-        private static readonly List<string> playing = new List<string>();
         private static readonly List<string> played = new List<string>();
 
         static MasterAudio()
         {
             Engine.Resetting += () =>
             {
-                playing.Clear();
                 played.Clear();
                 MixerMuted = false;
             };
@@ -37,27 +35,15 @@ namespace DarkTonic.MasterAudio
                 return new PlaySoundResult();
             }
             played.Add(sType);
-            if (!playing.Contains(sType))
-            {
-                playing.Add(sType);
-            }
             return new PlaySoundResult();
         }
 
         public static void StopAllOfSound(string sType)
         {
-            playing.Remove(sType);
         }
 
         public static void StopBus(string busName)
         {
-            playing.RemoveAll(sound => Bus(sound) == busName);
-        }
-
-        private static string Bus(string sound)
-        {
-            int dot = sound.IndexOf('.');
-            return dot < 0 ? sound : sound.Substring(0, dot);
         }
     }
 }

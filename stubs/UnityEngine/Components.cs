@@ -164,9 +164,7 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        private Dictionary<string, bool> bools = new Dictionary<string, bool>();
         private Dictionary<string, float> floats = new Dictionary<string, float>();
-        private Dictionary<string, int> integers = new Dictionary<string, int>();
 
         // The state last asked for by Play or CrossFade (not a Unity member).
         public string CurrentState { get; private set; } = string.Empty;
@@ -177,19 +175,17 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(CurrentState); }
 
-        public void SetBool(string name, bool value) { bools[name] = value; }
+        public void SetBool(string name, bool value) { }
 
         public void SetFloat(string name, float value) { floats[name] = value; }
 
         public float GetFloat(string name) { return floats.TryGetValue(name, out float value) ? value : 0f; }
 
-        public void SetInteger(string name, int value) { integers[name] = value; }
+        public void SetInteger(string name, int value) { }
 
         internal override void OnCloned()
         {
-            bools = new Dictionary<string, bool>(bools);
             floats = new Dictionary<string, float>(floats);
-            integers = new Dictionary<string, int>(integers);
         }
     }
 

@@ -235,6 +235,10 @@ namespace UnityEngine
 
         private static void ProcessDestroys()
         {
+            if (destroyQueue.Count == 0)
+            {
+                return;
+            }
             while (destroyQueue.Count > 0)
             {
                 Object[] batch = destroyQueue.ToArray();
