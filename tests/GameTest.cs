@@ -24,8 +24,8 @@ namespace SkateUniverse.Tests
         protected GameTest()
         {
             Console.SetOut(TextWriter.Synchronized(output));
-            // Every test is a new launch, but all share one process: a redeemed coupon leaves this static set
-            // (EndlessRunner.submitTickets sets it again after sending), which would send another at the next launch.
+            // Every test is a new launch, but all share one process: a coupon request left pending by an earlier
+            // launch would be sent at the next.
             typeof(EndlessRunner).GetField("submittedTicketRequest", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         }
 

@@ -311,7 +311,11 @@ namespace SkateUniverse.Tests
             Assert.Equal(0, PlayerPrefs.GetInt(PlayerPrefsVariable.JungleTicketsEarned.ToString()));
             Assert.Equal(15, PlayerPrefs.GetInt(PlayerPrefsVariable.CandyTicketsEarned.ToString()));
 
-            Run("button Ok", "tap OnClose");
+            Run("button Ok", "online off", "wait 0.1", "online on", "wait 0.1");
+            Assert.Null(EtceteraAndroid.OpenDialog);
+            Assert.Single(Game.Email.Sent);
+
+            Run("tap OnClose");
             WaitFor(() => Top == "TitleScreen", 2f);
             Assert.DoesNotContain("[error]", Output);
         }
@@ -327,7 +331,8 @@ namespace SkateUniverse.Tests
             Assert.Equal("splashPage_01", background.spriteName);
             WaitFor(() => background.spriteName == "splashPage_02", 4f);
 
-            Run("tap BuyButton", "answer 30");
+            Run("tap BuyButton", "answer 30", "answer Cancel", "wait 1.1", "tap BuyButton", "answer 30");
+            Assert.Equal("Are you an adult?", EtceteraAndroid.OpenDialog.Title);
             AnswerMathProblem();
             Assert.Equal("Purchase Pack", EtceteraAndroid.OpenDialog.Title);
             Run("button Ok");
@@ -432,7 +437,7 @@ namespace SkateUniverse.Tests
                 return piece;
             }
             Mesh mesh = new Mesh();
-            mesh.vertices = new[] { new Vector3(0f, -1f, 20f), new Vector3(0f, 1f, -20f) };
+            mesh.vertices = new[] { new Vector3(-2f, 0f, -20f), new Vector3(2f, 0f, -20f), new Vector3(-2f, 0f, 20f), new Vector3(2f, 0f, 20f) };
             Piece("Ground", "TrackGround", 20f).AddComponent<MeshFilter>().sharedMesh = mesh;
             Piece("Obstacles", "LongBlock1x", 30f);
             Piece("Obstacles", "Pizza", 10f);

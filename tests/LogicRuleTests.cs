@@ -414,7 +414,7 @@ namespace SkateUniverse.Tests
             Assert.Equal("MyTrack", data.Name);
             Assert.Equal(new[] { Tags.Hard, Tags.Pillars }, data.TrackTags);
             Assert.Equal(Tags.EnvironmentWinterLake, data.EnvironmentUsed);
-            Assert.Equal((80f, -30f), (data.TopEdge, data.BottomEdge));
+            Assert.Equal((90f, -30f), (data.TopEdge, data.BottomEdge));
             Func<List<Game.Track.Data.ObjectData>, string[]> list = objects => objects.Select(o => o.PrefabName + "@" + o.Position.z).ToArray();
             Assert.Equal(new[] { "LongBlock1x@5", "Pizza@10", "PillarTop@20" }, list(data.Obstacles));
             Assert.Equal(new[] { "GroundA@0", "GroundB@30", "GroundC@80" }, list(data.Ground));

@@ -104,7 +104,7 @@ public class EndlessRunner : Singleton<EndlessRunner>
 	void submitTickets()
 	{
 		UnityThreadHelper.Dispatcher.Dispatch(() => {
-			submittedTicketRequest = true;
+			submittedTicketRequest = false;
 
 			SalesforceEmail.Instance.OnAuthenticationFailed -= OnEmailFailed;
 			SalesforceEmail.Instance.OnAuthenticationFailed += OnEmailFailed;

@@ -150,9 +150,11 @@ public class TrackDataRoot {
 	float FindFarthestEdgeOfMeshInZ(Transform target) {
 		Mesh mesh = target.transform.GetComponent<MeshFilter>().sharedMesh;
 		Vector3[] vertices = mesh.vertices;
-		Vector3 winner = Vector3.zero;
-		if(vertices[0].y < winner.y){
-			winner = vertices[0];
+		Vector3 winner = vertices[0];
+		foreach(Vector3 vertex in vertices){
+			if(vertex.z > winner.z){
+				winner = vertex;
+			}
 		}
 		return target.transform.TransformPoint(winner).z;
 	}
@@ -160,9 +162,11 @@ public class TrackDataRoot {
 	float FindNearestEdgeOfMeshInZ(Transform target) {
 		Mesh mesh = target.transform.GetComponent<MeshFilter>().sharedMesh;
 		Vector3[] vertices = mesh.vertices;
-		Vector3 winner = Vector3.zero;
-		if(vertices[vertices.Length-1].y > winner.y){
-			winner = vertices[vertices.Length-1];
+		Vector3 winner = vertices[vertices.Length-1];
+		foreach(Vector3 vertex in vertices){
+			if(vertex.z < winner.z){
+				winner = vertex;
+			}
 		}
 		return target.transform.TransformPoint(winner).z;
 	}

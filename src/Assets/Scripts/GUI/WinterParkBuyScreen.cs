@@ -213,6 +213,7 @@ namespace Shell
             {
                 _state = SubmissionState.EnterAge;
                 lastState = _state;
+                lastResponse = response;
                 return;
             }
 
