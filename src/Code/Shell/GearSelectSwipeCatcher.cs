@@ -9,24 +9,24 @@ namespace Shell
 
         public void Start()
         {
-            EasyTouch.On_SwipeEnd += HandleOn_SwipeStart;
+            EasyTouch.On_SwipeEnd += HandleOn_SwipeEnd;
         }
 
         public void OnDestroy()
         {
-            EasyTouch.On_SwipeEnd -= HandleOn_SwipeStart;
+            EasyTouch.On_SwipeEnd -= HandleOn_SwipeEnd;
         }
 
-        private void HandleOn_SwipeStart(Gesture gesture)
+        private void HandleOn_SwipeEnd(Gesture gesture)
         {
-            float p = 1f - ((float)gesture.position.y / ((float)Screen.height));
+            float fractionFromTop = 1f - (gesture.position.y / Screen.height);
             if (gesture.swipe == EasyTouch.SwipeType.Right)
             {
                 if (gesture.position.y - Screen.height / 2 > 0)
                 {
                     gearSelectScreen.PrevHelmet();
                 }
-                else if (p < 0.82f)
+                else if (fractionFromTop < 0.82f)
                 {
                     gearSelectScreen.PrevBoard();
                 }
@@ -38,7 +38,7 @@ namespace Shell
                 {
                     gearSelectScreen.NextHelmet();
                 }
-                else if (p < 0.82f)
+                else if (fractionFromTop < 0.82f)
                 {
                     gearSelectScreen.NextBoard();
                 }

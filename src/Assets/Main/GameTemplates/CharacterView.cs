@@ -101,13 +101,13 @@ namespace Game.Player
             sledBoard.SetActive(false);
             defaultBoard.SetActive(true);
 
-            var gameObject = transformComponent.Find("master1/geometry_GRP/skateboard/SparksSprite").gameObject;
-            sparksAnimator = gameObject.GetComponent<tk2dSpriteAnimator>();
+            var sparksObject = transformComponent.Find("master1/geometry_GRP/skateboard/SparksSprite").gameObject;
+            sparksAnimator = sparksObject.GetComponent<tk2dSpriteAnimator>();
             sparksAnimator.AnimationCompleted += SparksAnimComplete;
             sparksAnimator.gameObject.SetActive(false);
 
-            var gameObject2 = transformComponent.Find("master1/geometry_GRP/skateboard/TrailRenderer").gameObject;
-            skateboardTrail = gameObject2.GetComponent<TrailRenderer>();
+            var trailObject = transformComponent.Find("master1/geometry_GRP/skateboard/TrailRenderer").gameObject;
+            skateboardTrail = trailObject.GetComponent<TrailRenderer>();
             skateboardTrail.enabled = false;
 
             crashAnimator = transformComponent.Find("CrashSprite").gameObject.GetComponent<tk2dSpriteAnimator>();
@@ -143,8 +143,8 @@ namespace Game.Player
                     unicornHorn.SetActive(true);
                     break;
                 case Global.ExtraGeo.MonsterHawk:
-                    var mohawkTexture3 = Singleton<Global.PrefabData>.Instance.GetTexture("mohawk_horn_diff");
-                    mohawk.GetComponent<SkinnedMeshRenderer>().materials[0].mainTexture = mohawkTexture3;
+                    var monsterHawkTexture = Singleton<Global.PrefabData>.Instance.GetTexture("mohawk_horn_diff");
+                    mohawk.GetComponent<SkinnedMeshRenderer>().materials[0].mainTexture = monsterHawkTexture;
                     mohawk.SetActive(true);
                     break;
                 case Global.ExtraGeo.SnowmanNose:
@@ -156,8 +156,8 @@ namespace Game.Player
                     goggles.SetActive(true);
                     break;
                 case Global.ExtraGeo.Beanie:
-                    var extraGeoTexture2 = Singleton<Global.PrefabData>.Instance.GetTexture(texture.name + "_extraGeo");
-                    puffball.GetComponent<MeshRenderer>().materials[0].mainTexture = extraGeoTexture2;
+                    var beanieTexture = Singleton<Global.PrefabData>.Instance.GetTexture(texture.name + "_extraGeo");
+                    puffball.GetComponent<MeshRenderer>().materials[0].mainTexture = beanieTexture;
                     puffball.SetActive(true);
                     break;
                 case Global.ExtraGeo.MooseEars:

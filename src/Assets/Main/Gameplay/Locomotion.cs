@@ -44,7 +44,7 @@ namespace Game.Player
 
         public float runningSpeed = 40f;
 
-        private float runningSpeedMax = 44f;
+        private float runningSpeedMax = Config.PlayerMaximumRunSpeed;
         public float LaneChangeDistance = 0f; 
 
         private int currentLane = 1;
@@ -270,7 +270,7 @@ namespace Game.Player
             {
                 return;
             }
-            lerpedRunningSpeed = (44f - runningSpeed) / 24f;
+            lerpedRunningSpeed = (runningSpeedMax - runningSpeed) / 24f;
             fallIterator = Mathf.Lerp(fallIteratorMax, fallIteratorMin, lerpedRunningSpeed);
  
             if (runningSpeed < runningSpeedMax)
@@ -289,9 +289,6 @@ namespace Game.Player
             var groundMask = ~(1 << 15);
             distanceToGround = 0f;
             
-            var rayPos = positionAbove; 
-            rayPos.z += runningSpeed * 0.06f;
-
             var rayTarget =  new RaycastHit();
 
             if (Physics.SphereCast(positionAbove, groundOffset, Vector3.down, out groundHit, 30f, groundMask))
@@ -321,8 +318,8 @@ namespace Game.Player
                 }
             }
 
-            var playerMask = 1 << 18;
-            if (Physics.SphereCast(positionAbove, groundOffset, Vector3.down, out groundHit, 30f, playerMask))
+            var trackMask = 1 << 18;
+            if (Physics.SphereCast(positionAbove, groundOffset, Vector3.down, out groundHit, 30f, trackMask))
             {
                 collidable = groundHit.collider.gameObject.GetComponent<Collidable>();
                 if (CurrentTrackSegment != collidable.TrackOwnerId && collidable.ObjectCategory == Collidable.Category.Track)
@@ -474,7 +471,7 @@ namespace Game.Player
                     LaneChangeDistance = moveTargetPosition.x - tempPosition.x;
                 }
             }
-            var t = adjustedY - tempPosition.y;
+            var remainingRise = adjustedY - tempPosition.y;
 
             if (jumpingUp)
             {
@@ -491,7 +488,7 @@ namespace Game.Player
                     {
                         jumpAcceleration = jumpAccelerateLow;
                     }
-                    tempPosition.y += t * jumpAcceleration * (Time.deltaTime * 100f);
+                    tempPosition.y += remainingRise * jumpAcceleration * (Time.deltaTime * 100f);
 
                 } else
                 {

@@ -169,8 +169,8 @@ namespace Game
 
             this.stateMachine.OnGameStateEntered += new StateMachine.ChangedEventHandler(this.HandleGameStateEntered);
             this.stateMachine.OnGameStateExited += new StateMachine.ChangedEventHandler(this.HandleGameStateExited);
-            this.stateMachine.OnGameStateResumed += new StateMachine.ChangedEventHandler(this.HandleGameStateSuspended);
-            this.stateMachine.OnGameStateSuspended += new StateMachine.ChangedEventHandler(this.HandleGameStateResumed);
+            this.stateMachine.OnGameStateResumed += new StateMachine.ChangedEventHandler(this.HandleGameStateResumed);
+            this.stateMachine.OnGameStateSuspended += new StateMachine.ChangedEventHandler(this.HandleGameStateSuspended);
 
             this.ChangeGameState(GameState.Loading);
         }
@@ -219,10 +219,10 @@ namespace Game
             swipeDelegates[EasyTouch.SwipeType.Left] = ChangeLanesLeft;
             swipeDelegates[EasyTouch.SwipeType.Right] = ChangeLanesRight;
 
-            EasyTouch.On_SwipeEnd += HandleOn_SwipeStart;
+            EasyTouch.On_SwipeEnd += HandleOn_SwipeEnd;
         }
 
-        private void HandleOn_SwipeStart(Gesture gesture)
+        private void HandleOn_SwipeEnd(Gesture gesture)
         {
             EasyTouch.SwipeType swipe = gesture.swipe;
             if (this.PlayerCharacter.GetState() == CharacterState.Skating && swipeDelegates.ContainsKey(swipe))

@@ -137,8 +137,8 @@ namespace Game.States
 
             VerifyGoldfishAchievements();
 
-            DateTime theMom = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
-            string dayOfTheWeek = theMom.ToString("ddd", System.Globalization.CultureInfo.InvariantCulture);
+            DateTime today = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
+            string dayOfTheWeek = today.ToString("ddd", System.Globalization.CultureInfo.InvariantCulture);
 
             if (dayOfTheWeek == "Sun")
                 Global.AchievementManager.UnlockAchievement(Global.Achievement.PlayOnSunday);

@@ -12,26 +12,26 @@ public class LevelManager : ILevelManager
     {
         add
         {
-            if (CommandEvent != null)
+            if (LevelChangedEvent != null)
             {
-                lock (CommandEvent)
+                lock (LevelChangedEvent)
                 {
-                    this.CommandEvent += value;
+                    this.LevelChangedEvent += value;
                 }
             }
-            else this.CommandEvent = value.Invoke;
+            else this.LevelChangedEvent = value.Invoke;
         }
         remove
         {
-            if (CommandEvent != null)
+            if (LevelChangedEvent != null)
             {
-                lock (CommandEvent)
+                lock (LevelChangedEvent)
                 {
-                    this.CommandEvent -= value;
+                    this.LevelChangedEvent -= value;
                 }
             }
         }
     }
 
-    private event EventHandler CommandEvent;
+    private event EventHandler LevelChangedEvent;
 }

@@ -119,10 +119,10 @@ namespace Shell
 		{
 			Int32 leftHand = UnityEngine.Random.Range(50, 99);
 			Int32 rightHand = UnityEngine.Random.Range(10, leftHand - 10);
-			Int32 answer = leftHand - rightHand;
+			Int32 addend = leftHand - rightHand;
 			
 			_mathAnswer = leftHand.ToString();
-			_mathProblem = answer.ToString() + " + " + rightHand.ToString() + " = ";
+			_mathProblem = addend.ToString() + " + " + rightHand.ToString() + " = ";
 		}
 		
 		private enum SubmissionState

@@ -10,10 +10,10 @@ namespace Shell
 	    //--------------------------------------------------------------------------------
 	    public void Start ()
 	    {
-			EasyTouch.On_SwipeEnd += HandleOn_SwipeStart;
+			EasyTouch.On_SwipeEnd += HandleOn_SwipeEnd;
 	    }
 		
-		private void HandleOn_SwipeStart (Gesture gesture)
+		private void HandleOn_SwipeEnd (Gesture gesture)
 		{
 		}
 	}
