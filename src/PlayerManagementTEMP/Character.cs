@@ -125,8 +125,7 @@ namespace Game.Player
 
         private void AddToSessionStat(PlayerPrefsVariable variable, int amount)
         {
-            int tmp = sessionStats[variable] + amount;
-            sessionStats[variable] = tmp;
+            sessionStats[variable] += amount;
         }
 
         public Global.CharacterState GetState()

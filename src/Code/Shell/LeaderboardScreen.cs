@@ -23,7 +23,7 @@ namespace Shell
 				scores[index].text = string.Format("{0:n0}", leaderboardPlayerData.Value.Score);
 				icons[index].spriteName = leaderboardPlayerData.Value.IconName;
                 names[index].color = nameNPC;
-                if (leaderboardPlayerData.Value.Name == "CHUCK")
+                if (leaderboardPlayerData.Value.Name == Config.PlayerLeaderboardName)
                 {
                     names[index].color = namePlayer;
                 }

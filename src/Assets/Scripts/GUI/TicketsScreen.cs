@@ -75,7 +75,7 @@ namespace Shell
 
             int coupon = 20;
             int tickets = PlayerPrefs.GetInt(PlayerPrefsVariable.CandyTicketsEarned.ToString(), 0) + PlayerPrefs.GetInt(PlayerPrefsVariable.JungleTicketsEarned.ToString(), 0);
-            int ticketsToShow = Mathf.Clamp(Mathf.FloorToInt((float) tickets/ (float) coupon)*coupon, 0, 500);
+            int ticketsToShow = Mathf.Clamp(Mathf.FloorToInt((float) tickets/ coupon)*coupon, 0, GameOverScreen.MAX_TICKETS);
             if(ticketsToShow < coupon)
                 ticketsToShow = 0;
 
@@ -334,10 +334,10 @@ namespace Shell
         {
             int x = UnityEngine.Random.Range(50, 99);
             int y = UnityEngine.Random.Range(10, x - 10);
-            int solution = x - y;
+            int addend = x - y;
 
             _mathAnswer = x.ToString();
-            _mathProblem = solution.ToString() + " + " + y.ToString() + " = ";
+            _mathProblem = addend.ToString() + " + " + y.ToString() + " = ";
         }
 
         public void YesRedeemTickets()

@@ -22,14 +22,9 @@ public class AnimatedTexture : MonoBehaviour
         m_meshRenderer = GetComponent<MeshRenderer>();
 
         this.sortedTextures = new SortedList();
-        int i = 0;
-        string temp;
-        int sortvalue = 0;
         foreach (Texture t in this.m_animationSequence)
         {
-            temp = t.name;
-            temp = temp.Remove(0, 24);
-            sortvalue = int.Parse(temp);
+            int sortvalue = int.Parse(t.name.Remove(0, 24));
 
             this.sortedTextures.Add(sortvalue, t);
         }

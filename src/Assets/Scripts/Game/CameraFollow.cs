@@ -35,7 +35,7 @@ public class CameraFollow : MonoBehaviour
     public float FollowSpeedZ = 3f;
     
     public ParticleSystem SnowParticles;
-    public static CameraFollow instace;
+    public static CameraFollow instance;
 
     private Vector3 startingPosition;
     private Vector3 startingRotation;
@@ -57,12 +57,12 @@ public class CameraFollow : MonoBehaviour
     {
         transformComponent = transform;
         GetComponent<Camera>().backgroundColor = Singleton<Config>.Instance.FadeOutColor;
-        instace = this;
+        instance = this;
         this.defaultSettings = new Vector3(this.angle, this.distance, this.height);
 
         GetComponent<Camera>().useOcclusionCulling = false;
 
-        ChangeWarpSettings(5);
+        ChangeWarpSettings(WarpWinter);
         this.distance = 1.0f;
     }
 
@@ -165,7 +165,7 @@ public class CameraFollow : MonoBehaviour
         if (this.ChangeVertexShader)
         {
             Shader.SetGlobalFloat("_CurveStartDistance", this.CurveStart);
-            Shader.SetGlobalVector("_QOffset", new Vector4(ShaderMod.x, ShaderMod.y, ShaderMod.z, ShaderMod.w));
+            Shader.SetGlobalVector("_QOffset", ShaderMod);
         }
 
         if (!this.allowUpdate)
@@ -177,7 +177,7 @@ public class CameraFollow : MonoBehaviour
         {
             if (AllowDynamicCameraScaling)
             {
-                float damper = ((44.0f - this.locomotionTarget.runningSpeed) / 24.0f);
+                float damper = ((Config.PlayerMaximumRunSpeed - this.locomotionTarget.runningSpeed) / 24.0f);
                 this.angle = Mathf.Lerp(20f, 10f, damper);
                 this.height = Mathf.Lerp(11f, 5f, damper);
                 this.FollowSpeedZ = Mathf.Lerp(6.30f, 4.40f, damper);
@@ -185,8 +185,7 @@ public class CameraFollow : MonoBehaviour
 
             posCamera.x = Mathf.Lerp(posCamera.x, target.position.x, 5f * Time.deltaTime);
 
-            float newSpeed = 0.5f;
-            newSpeed = Mathf.Lerp(3f, 1f, locomotionTarget.GetDistanceToGround() * 0.30f);
+            float newSpeed = Mathf.Lerp(3f, 1f, locomotionTarget.GetDistanceToGround() * 0.30f);
             posCamera.y = Mathf.Lerp(posCamera.y, target.position.y + height, newSpeed * Time.deltaTime);
             posCamera.z = Mathf.Lerp(posCamera.z, target.position.z + distance, FollowSpeedZ * Time.deltaTime);
             transformComponent.position = posCamera;

@@ -21,7 +21,7 @@ public class PushNotifications : Singleton<PushNotifications>
     {
         int secondsInDay = 86400;
         float totalSeconds = totalDays * secondsInDay;
-        return (float)Math.Ceiling((double)totalSeconds);
+        return (float)Math.Ceiling(totalSeconds);
     }
 
     public string GetYetiNotificationPlannedDate()
@@ -31,24 +31,17 @@ public class PushNotifications : Singleton<PushNotifications>
             return "NEVER EVER";
         }
 
-        SerializedDate serialzedDate = plannedNotificationTime[YetiNotificationKey];
-        string dateString = serialzedDate.Serialize();
-
-        return dateString;
+        return plannedNotificationTime[YetiNotificationKey].Serialize();
     }
 
     public string GetUseTicketsNotificationPlannedDate()
     {
-        SerializedDate serialzedDate = plannedNotificationTime[LookedAtTicketNotificationKey];
-        string dateString = serialzedDate.Serialize();
-        return dateString;
+        return plannedNotificationTime[LookedAtTicketNotificationKey].Serialize();
     }
 
     public string GetComeBackNotificationPlannedDate()
     {
-        DateTime notifyTime = DateTime.Now.AddDays(3);
-        string dateString = notifyTime.ToString();
-        return dateString;
+        return DateTime.Now.AddDays(3).ToString();
     }
 
     public void Start()
@@ -141,7 +134,7 @@ public class PushNotifications : Singleton<PushNotifications>
         TimeSpan difference = time - DateTime.Now;
         int hoursToSeconds = difference.Hours * hourSeconds;
         int minutesToSeconds = difference.Minutes * 60;
-        int daysToSeconds = (int)difference.Days * daySeconds;
+        int daysToSeconds = difference.Days * daySeconds;
         int total = hoursToSeconds + minutesToSeconds + daysToSeconds;
 
         Debug.Log("Days until notification :" + difference.Days);
@@ -155,8 +148,7 @@ public class PushNotifications : Singleton<PushNotifications>
         int daySeconds = 86400;
         int hourSeconds = 3600;
 
-        DateTime time;
-        time = new DateTime();
+        DateTime time = new DateTime();
 
         time = time.AddYears(Math.Max(0, serializedDate.Year - 1));
         time = time.AddMonths(Math.Max(0, serializedDate.Month - 1));
@@ -168,9 +160,9 @@ public class PushNotifications : Singleton<PushNotifications>
 
         Debug.Log("Time? : " + time.ToLongDateString() + " : " + time.ToLongTimeString());
 
-        int hoursToSeconds = (int)difference.Hours * hourSeconds;
+        int hoursToSeconds = difference.Hours * hourSeconds;
         int minutesToSeconds = difference.Minutes * 60;
-        int daysToSeconds = (int)difference.Days * daySeconds;
+        int daysToSeconds = difference.Days * daySeconds;
         int total = hoursToSeconds + minutesToSeconds + daysToSeconds;
 
         Debug.Log("secondsUntilNotification" + total);
@@ -216,7 +208,6 @@ public class SerializedDate
 
     public string Serialize()
     {
-        string result = Month + "/" + Day + "/" + Year + "/" + Hour + "/" + Minute;
-        return result;
+        return Month + "/" + Day + "/" + Year + "/" + Hour + "/" + Minute;
     }
 }

@@ -18,7 +18,6 @@ namespace Game.States
         {
             gameManager.trackManager.Reset();
 
-            #region new
             gameManager.PlayerCharacter.EnterGearSelect();
             gameManager.PlayerCharacter.StartYawnCountdown();
 
@@ -32,7 +31,6 @@ namespace Game.States
                         new TweenParms()
                         .Prop("rotation", Quaternion.Euler(6.8f, 180f, 0f))
                         .Ease(EaseType.Linear));
-            #endregion
         }
 
         public void OnStateExited(int toState)

@@ -184,10 +184,9 @@ public class GearManager : IGearManager
     {
         CheckForGearUnlocks();
 
-        List<GearData> originalllist = helmets;
         List<GearData> newlist = new List<GearData>();
 
-        foreach (GearData tmp in originalllist)
+        foreach (GearData tmp in helmets)
         {
             if (tmp.Unlocked)
                 newlist.Add(tmp);
@@ -195,7 +194,7 @@ public class GearManager : IGearManager
 
         newlist.Sort();
 
-        foreach (GearData tmp in originalllist)
+        foreach (GearData tmp in helmets)
         {
             if (!tmp.Unlocked)
                 newlist.Add(tmp);
@@ -209,10 +208,9 @@ public class GearManager : IGearManager
     {
         CheckForGearUnlocks();
 
-        List<GearData> originalllist = skateboards;
         List<GearData> newlist = new List<GearData>();
 
-        foreach (GearData tmp in originalllist)
+        foreach (GearData tmp in skateboards)
         {
             if (tmp.Unlocked)
                 newlist.Add(tmp);
@@ -220,7 +218,7 @@ public class GearManager : IGearManager
 
         newlist.Sort();
 
-        foreach (GearData tmp in originalllist)
+        foreach (GearData tmp in skateboards)
         {
             if (!tmp.Unlocked)
                 newlist.Add(tmp);

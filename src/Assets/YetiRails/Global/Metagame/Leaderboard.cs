@@ -31,7 +31,7 @@ namespace Game
             Leaderboard.AddCharacterToLeaderboard("Zoe", "zoeIcon", 4700);
             Leaderboard.AddCharacterToLeaderboard("Helen Henny", "hellenIcon", 2325);
             Leaderboard.AddCharacterToLeaderboard("Steve Waters", "steveIcon", 1251);
-            Leaderboard.AddCharacterToLeaderboard("CHUCK", "chuckIcon", PlayerPrefs.GetInt(PlayerPrefsVariable.HighScore.ToString(), 0));
+            Leaderboard.AddCharacterToLeaderboard(Config.PlayerLeaderboardName, "chuckIcon", PlayerPrefs.GetInt(PlayerPrefsVariable.HighScore.ToString(), 0));
         }
     }
 

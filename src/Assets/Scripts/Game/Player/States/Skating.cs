@@ -7,10 +7,10 @@ namespace Game.Player.States
         private CharacterData playerData;
         private Character player;
 
-        public Skating(Character playerCharacter, CharacterData vars)
+        public Skating(Character playerCharacter, CharacterData data)
         {
             this.player = playerCharacter;
-            this.playerData = vars;
+            this.playerData = data;
         }
 
         public void OnStateEntered(int fromState)
@@ -33,7 +33,7 @@ namespace Game.Player.States
 
             this.playerData.View.OnDuckComplete += player.HandleOnDuckAnimationComplete;
 
-            this.playerData.Locomotion.SetRunningSpeed(24f);
+            this.playerData.Locomotion.SetRunningSpeed(Config.PlayerStartingRunSpeed);
             this.playerData.Locomotion.SetupLanes();
         }
 
