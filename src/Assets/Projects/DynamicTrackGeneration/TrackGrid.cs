@@ -55,13 +55,11 @@ namespace Game.Track {
 		private Vector3 GetCellCoordinates(float x, float z) {
 			float newZ = this.farthestTopVert - tileHeight * z - tileHeight / 2;
 			float newX = this.farthestLeftVert + tileWidth * x + tileWidth / 2;
-			Vector3 cellCoordinate = new Vector3(newX, 0.0f, newZ);
-			return cellCoordinate;
+			return new Vector3(newX, 0.0f, newZ);
 		}
 
 		private float GetCellId(float x, float z) {
-			float cellId = z * m_totalColumns + x;
-			return cellId;
+			return z * m_totalColumns + x;
 		}
 
 		void Update() {

@@ -489,9 +489,7 @@ namespace Game
             int distance = fullDistance * 10;
             int bugs = (this.bugsCollected + 1);
             int pizza = (this.pizzaCollected * 15);
-            int result = (distance + pizza) * (bugs);
-
-            return result;
+            return (distance + pizza) * (bugs);
         }
 
         public int GetCalculatedTicketTotal()
