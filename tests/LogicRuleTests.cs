@@ -375,7 +375,7 @@ namespace SkateUniverse.Tests
             tags.EnvironmentTag = Tags.EnvironmentWinterLake;
 
             GameObject obstacles = Child(track, "Obstacles", 0f);
-            Child(obstacles, "Pizza", 10f);
+            Child(obstacles, "Pizza", 10f).transform.rotation = Quaternion.Euler(0f, 180f, 0f);
             Child(Child(obstacles, "Pillar1x", 0f), "PillarTop", 20f);
             Child(obstacles, "LongBlock1x", 5f);
             GameObject ground = Child(track, "Ground", 0f);

@@ -58,7 +58,7 @@ public class TrackDataRoot {
     				        sortable = new ObjectSortingData();
                             sortable.Object = subGrandChild.gameObject;
                             sortable.Parent = child.transform.gameObject;
-				            sortable.PositionZ = subGrandChild.gameObject.transform.TransformPoint(subGrandChild.gameObject.transform.position).z;
+				            sortable.PositionZ = subGrandChild.gameObject.transform.position.z;
 				            sortable.Type = 2;
 				            newSortedList.Add(sortable);
 				        }
@@ -67,7 +67,7 @@ public class TrackDataRoot {
 						sortable = new ObjectSortingData();
 						sortable.Object = grandChild.gameObject;
 						sortable.Parent = child.transform.gameObject;
-						sortable.PositionZ = grandChild.gameObject.transform.TransformPoint(grandChild.gameObject.transform.position).z;
+						sortable.PositionZ = grandChild.gameObject.transform.position.z;
 						sortable.Type = 2;
 						newSortedList.Add(sortable);
 					}
@@ -84,7 +84,7 @@ public class TrackDataRoot {
     				        sortable = new ObjectSortingData();
                             sortable.Object = subGrandChild.gameObject;
                             sortable.Parent = child.transform.gameObject;
-				            sortable.PositionZ = subGrandChild.gameObject.transform.TransformPoint(subGrandChild.gameObject.transform.position).z;
+				            sortable.PositionZ = subGrandChild.gameObject.transform.position.z;
 				            sortable.Type = 0;
 				            newSortedList.Add(sortable);
 				        }
@@ -93,7 +93,7 @@ public class TrackDataRoot {
 						sortable = new ObjectSortingData();
 						sortable.Object = grandChild.gameObject;
 						sortable.Parent = child.transform.gameObject;
-						sortable.PositionZ = grandChild.gameObject.transform.TransformPoint(grandChild.gameObject.transform.position).z;
+						sortable.PositionZ = grandChild.gameObject.transform.position.z;
 						sortable.Type = 0;
 						newSortedList.Add(sortable);
 					}
@@ -121,7 +121,7 @@ public class TrackDataRoot {
 					sortable = new ObjectSortingData();
 					sortable.Object = grandChild.gameObject;
 					sortable.Parent = child.transform.gameObject;
-					sortable.PositionZ = grandChild.gameObject.transform.TransformPoint(grandChild.gameObject.transform.position).z;
+					sortable.PositionZ = grandChild.gameObject.transform.position.z;
 					sortable.Type = 1;
 					newSortedList.Add(sortable);
 				}
