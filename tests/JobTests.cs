@@ -241,6 +241,8 @@ namespace SkateUniverse.Tests
             Assert.NotNull(Game.Find("NewGearUnlockedPopup"));
             Assert.Equal("Default", Screen<GameOverScreen>().gearUnlockLabel01.text);
             Run("tap OnClosePopup", "wait 4.6");
+            Assert.InRange(MasterAudio.PlayedSounds.Count(s => s == "SFX.GameOver.TicketHit"), 1, tickets / 20);
+            Assert.InRange(MasterAudio.PlayedSounds.Count(s => s == "SFX.GameOver.PointsTicker"), 1, 3 + points / 50 + 1);
             Assert.Equal(string.Format("{0:n0}", points), Label("scoreLabel"));
             Assert.Equal("3", Label("pizzaLabel"));
             Assert.Equal(tickets.ToString(), Label("ticketCountLabel"));

@@ -72,6 +72,8 @@ namespace SkateUniverse.Tests
             Assert.Equal("17500/400", score(1750, 0));
             Assert.Equal("20195/420", score(2000, 13));
             Assert.Equal("30000/500", score(3000, 0));
+            gm.ChangeLevel(Level.Snow);
+            Assert.Equal("145/20", score(10, 3));
         }
 
         [Fact]

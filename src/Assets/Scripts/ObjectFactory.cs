@@ -121,7 +121,7 @@ public class ObjectFactory : Singleton<ObjectFactory> {
 			{
 				objectName = sideWallNames[UnityEngine.Random.Range(0, sideWallNames.Count)];
 				prefab = transformIds[objectName];
-			    t = PoolBoss.Spawn(prefab, Vector3.zero, new Quaternion(0f, 0f, 0f, 0f));
+			    t = PoolBoss.Spawn(prefab, Vector3.zero, Quaternion.identity);
 			}
 			else
 			{
@@ -131,7 +131,7 @@ public class ObjectFactory : Singleton<ObjectFactory> {
 					return new GameObject();
 				}
 				prefab = transformIds[objectName];
-			    t = PoolBoss.Spawn(prefab, Vector3.zero, new Quaternion(0f, 0f, 0f, 0f));
+			    t = PoolBoss.Spawn(prefab, Vector3.zero, Quaternion.identity);
 			}
 			Collidable co;
 

@@ -133,6 +133,12 @@ namespace Shell
             Singleton<EndlessRunner>.Instance.OnTicketsRedeemed -= HandleOnTicketsRedeemed;
         }
 
+        void OnDestroy()
+        {
+            EtceteraAndroidManager.alertButtonClickedEvent -= OnClickAlert;
+            EtceteraAndroidManager.promptFinishedWithTextEvent -= OnEnterPrompt;
+        }
+
         // Callback when closing animation completes.
         void OnCloseComplete()
         {

@@ -206,8 +206,8 @@ namespace Game
 
         private void HandleGameStateResumed(object sender, EventArgs eventArgs)
         {
-            GameEventArgs eventsArgs = eventArgs as GameEventArgs;
-            Debug.Log("Game state resumed :" + eventsArgs.State);
+            StateEventArgs eventsArgs = eventArgs as StateEventArgs;
+            Debug.Log("Game state resumed :" + eventsArgs.PreviousState);
         }
 
 
@@ -488,7 +488,7 @@ namespace Game
             int fullDistance = (int)Mathf.Ceil(this.distance);
             int distance = fullDistance * 10;
             int bugs = (this.bugsCollected + 1);
-            int pizza = (this.pizzaCollected * 15);
+            int pizza = ((this.pizzaCollected + this.goldfishCollected) * 15);
             return (distance + pizza) * (bugs);
         }
 

@@ -18,7 +18,7 @@ namespace Game.States
             gameManager.PlayerCharacter.StartYawnCountdown();
 
             //smooth transition from close to higher view
-            HOTween.Kill(gameManager.FollowCamera);
+            HOTween.Kill(gameManager.FollowCamera.transform);
             HOTween.To(gameManager.FollowCamera.transform, 0.8f,
                new TweenParms()
                .Prop("position", new Vector3(-.02f, 2.79f, 4.25f))

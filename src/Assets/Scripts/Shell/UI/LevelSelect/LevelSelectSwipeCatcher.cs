@@ -12,6 +12,11 @@ namespace Shell
 	    {
 			EasyTouch.On_SwipeEnd += HandleOn_SwipeEnd;
 	    }
+
+	    public void OnDestroy()
+	    {
+			EasyTouch.On_SwipeEnd -= HandleOn_SwipeEnd;
+	    }
 		
 		private void HandleOn_SwipeEnd (Gesture gesture)
 		{
