@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using Game.Player;
 using Game.Track;
@@ -144,7 +146,7 @@ namespace SkateUniverse.Tests
         }
 
         [Fact]
-        public void Tickets_RefusedOfflineWithoutTicketsTwiceADayUnder13WrongAnswerAndDifferentEmails()
+        public void Tickets_RefusedOfflineWithoutTicketsTwiceADayUnder13WrongAnswerAndDifferentEmails_SilentServerFailsRepeatedSendReplaces()
         {
             Boot();
             PlayerPrefs.SetInt("JungleTicketsEarned", 0);
@@ -195,6 +197,25 @@ namespace SkateUniverse.Tests
             Run("answer Cancel", "wait 0.5");
             Assert.Empty(Game.Email.Sent);
             Assert.Equal(45, PlayerPrefs.GetInt("CandyTicketsEarned"));
+
+            // A second send replaces one still waiting for its token: one coupon.
+            SalesforceEmail.Instance.SendEmail("kid@example.com", 40);
+            SalesforceEmail.Instance.SendEmail("kid@example.com", 40);
+            WaitFor(() => Output.Contains("Successfully queued email!"), 5f);
+            Assert.Single(Game.Email.Sent);
+
+            // A send the server never answers is reported failed after the 15 s wait (and again when its connection drops).
+            var silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            SalesforceEmail.Instance.hostEndpoint = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port;
+            Run("tap VerifyUserWouldLikeToRedeemTickets", "tap OnGetTickets", "answer 13");
+            Run("answer " + MathAnswer(), "answer kid@example.com", "answer kid@example.com", "button Yes");
+            WaitFor(() => EtceteraAndroid.OpenDialog != null, 16f);
+            Dialog("Error", "There was a problem processing your ticket request.");
+            Run("button Ok");
+            silent.Stop();
+            WaitFor(() => EtceteraAndroid.OpenDialog != null, 5f);
+            Run("button Ok");
         }
 
         [Fact]

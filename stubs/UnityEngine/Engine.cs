@@ -152,7 +152,7 @@ namespace UnityEngine
             {
                 if (c is MonoBehaviour mb)
                 {
-                    StopCoroutines(mb, null);
+                    StopCoroutines(mb);
                 }
             }
             foreach (Transform child in go.transform.children)
@@ -320,7 +320,7 @@ namespace UnityEngine
             c.destroyed = true;
             if (c is MonoBehaviour mb)
             {
-                StopCoroutines(mb, null);
+                StopCoroutines(mb);
             }
         }
 
@@ -341,12 +341,11 @@ namespace UnityEngine
             return co;
         }
 
-        // methodName null stops all of the owner's coroutines.
-        internal static void StopCoroutines(MonoBehaviour owner, string methodName)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine co in coroutines)
             {
-                if (ReferenceEquals(co.owner, owner) && (methodName == null || co.methodName == methodName))
+                if (ReferenceEquals(co.owner, owner))
                 {
                     co.finished = true;
                 }
@@ -506,7 +505,6 @@ namespace UnityEngine
     {
         internal readonly MonoBehaviour owner;
         internal readonly IEnumerator routine;
-        internal readonly string methodName;
         internal bool finished;
         internal object waitingOn;
         internal int resumeFrame;
@@ -516,10 +514,6 @@ namespace UnityEngine
         {
             this.owner = owner;
             this.routine = routine;
-            // Iterator classes are named "<MethodName>d__N" by the compiler.
-            string typeName = routine.GetType().Name;
-            int end = typeName.IndexOf('>');
-            methodName = typeName.StartsWith("<") && end > 1 ? typeName.Substring(1, end - 1) : typeName;
         }
     }
 
