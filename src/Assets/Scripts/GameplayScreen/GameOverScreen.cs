@@ -330,7 +330,7 @@ namespace Shell
             UITweener scoreTween = scoreLabel.gameObject.GetComponent<UITweener>();
             int scorePoints = (int)(_score * scoreTween.tweenFactor);
             scoreLabel.text = string.Format("{0:n0}", scorePoints);
-            if (scorePoints != lastDistancePoints && scorePoints > lastDistancePoints)
+            if (scorePoints > lastDistancePoints)
             {
                 lastDistancePointPitch += 0.05f;
                 MasterAudio.PlaySound("SFX.GameOver.PointsTicker", 1f, lastDistancePointPitch);
@@ -339,7 +339,7 @@ namespace Shell
 
             UITweener ticketTween = ticketCountTag.gameObject.GetComponent<UITweener>();
             int ticketPoints = (int)(_ticketCount * ticketTween.tweenFactor);
-            if (ticketPoints != lastTicketPoints && ticketPoints > lastTicketPoints)
+            if (ticketPoints > lastTicketPoints)
             {
                 lastTicketPointPitch += 0.05f;
                 MasterAudio.PlaySound("SFX.GameOver.TicketHit", 1f, lastTicketPointPitch);
